@@ -47,7 +47,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 				// With no title in the summary, the file name without folder and from its first
 				// dot on is used, e.g. "C:\Etats\Ventes.mois.rpt" gives "Ventes".
 				if (this.titre == "")
-					this.titre = nomFichier.Substring(nomFichier.LastIndexOf("\\") + 1).Split(".".ToCharArray())[0];
+					this.titre = nomFichier.Substring(nomFichier.LastIndexOfAny("\\/".ToCharArray()) + 1).Split(".".ToCharArray())[0];
 
 				//Conserver les commentaires
 				this.commentaires = fDoc.SummaryInfo.ReportComments;

@@ -205,23 +205,25 @@ namespace CrystalDecisions.CrystalReports.Engine
 			return r;
 		}
 
+		/// <summary>Prints pages startPageN to endPageN (0, 0: all of them), nCopies times, to PrintOptions.PrinterName.</summary>
 		public void PrintToPrinter(int nCopies, bool collated, int startPageN, int endPageN) {
 			string[] r = Rendre();
-			int page = startPageN == 0 ? 1 : startPageN;
+			int premiere = startPageN <= 0 ? 1 : startPageN;
 			int derniere = endPageN == 0 || endPageN > r.Length ? r.Length : endPageN;
-			if (page > derniere) return;
+			ArrayList suite = new ArrayList();
+			for (int i = 0; i < nCopies * (derniere - premiere + 1); i++)
+				suite.Add(collated ? r[premiere - 1 + i % (derniere - premiere + 1)] : r[premiere - 1 + i / nCopies]);
+			if (suite.Count == 0) return;
 			PrintDocument pd = new PrintDocument();
 			pd.DocumentName = SummaryInfo.ReportTitle;
 			if (PrintOptions.PrinterName != "") pd.PrinterSettings.PrinterName = PrintOptions.PrinterName;
-			pd.PrinterSettings.Copies = (short)nCopies;
-			pd.PrinterSettings.Collate = collated;
 			pd.PrinterSettings.Duplex = PrintOptions.PrinterDuplex == PrinterDuplex.Vertical ? Duplex.Vertical
 				: PrintOptions.PrinterDuplex == PrinterDuplex.Horizontal ? Duplex.Horizontal : Duplex.Default;
-			Font police = new Font(FontFamily.GenericMonospace, 10);
+			Font police = new Font(FontFamily.GenericMonospace, 9);
+			int page = 0;
 			pd.PrintPage += delegate(object sender, PrintPageEventArgs e) {
-				e.Graphics.DrawString(r[page - 1], police, Brushes.Black, e.MarginBounds);
-				page++;
-				e.HasMorePages = page <= derniere;
+				e.Graphics.DrawString((string)suite[page++], police, Brushes.Black, e.MarginBounds.Location);
+				e.HasMorePages = page < suite.Count;
 			};
 			pd.Print();
 			police.Dispose();

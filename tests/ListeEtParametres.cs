@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using CALRITRA.Compagnons.VisualiseurEtatsCR;
+using NS = CALRITRA.Compagnons.Partagees.NumeroSerie;
+
+namespace CompagnonVECR.Tests
+{
+	public class ListeEtParametres
+	{
+		[Fact]
+		public void SansDossierLeProgrammeAvertitEtSArrete() {
+			Aide.Executer(() => {
+				string message = null;
+				Aide.RepondreMessage(t => message = t);
+				typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+				Assert.Contains("paramètre obligatoire", message);
+				Assert.Equal(0, Application.OpenForms.Count);
+			});
+		}
+
+		[Fact]
+		public void LaListeMontreLesEtatsParDossierEtLEtatSelectionne() {
+			Aide.Executer(() => {
+				var f = Aide.Demarrer(Aide.Echantillon());
+				TreeNodeCollection racine = Aide.Etats(f).tvwEtats.Nodes;
+				Assert.Equal(new[] { "Stocks", "Bilan annuel (dynamique)", "Ventes par client" }, new[] { racine[0].Text, racine[1].Text, racine[2].Text });
+				Assert.Equal(3, racine.Count);
+				Assert.Equal("Inventaire", racine[0].Nodes[0].Text);
+				Assert.False(Aide.Item(f, "dnbPrevisualiser").Enabled);
+
+				Aide.Selectionner(f, "Ventes par client");
+				Etats e = Aide.Etats(f);
+				Assert.Equal("Ventes par client", e.lblTitre.Text);
+				Assert.Equal("Service comptable", e.lblAuteur.Text);
+				Assert.StartsWith("Chiffre d'affaires", e.lblCommentaires.Text);
+				Assert.True(Aide.Item(f, "dnbPrevisualiser").Enabled && Aide.Item(f, "dnbImprimer").Enabled);
+				// The data source first, then the parameters, the linked one left out.
+				ListView lst = Aide.Parametres(f).lstParametres;
+				Assert.Equal(4, lst.Items.Count);
+				Assert.StartsWith("Source de données -> ", lst.Items[0].Text);
+				Assert.StartsWith("Remise accordée -> ", lst.Items[3].Text);
+
+				Aide.Selectionner(f, "Stocks");
+				Assert.Null(e.EtatActif);
+				Assert.False(Aide.Item(f, "dnbPrevisualiser").Enabled);
+				f.Close();
+			});
+		}
+
+		[Fact]
+		public void LesValeursSaisiesParviennentALApercuEtSontRetenues() {
+			Aide.Executer(() => {
+				string dossier = Aide.Echantillon();
+				var f = Aide.Demarrer(dossier);
+				Aide.Selectionner(f, "Stocks", "Inventaire");
+				Aide.Saisir(f, "Source par défaut", "Sud", "24/12/2026", "18:30", "31/12/2026 23:59:00", "Vrai", "REF-42");
+				Aide.Cliquer(f, "dnbPrevisualiser");
+				string page = Aide.Page(f);
+				Assert.Contains("ENTREPOT Sud", page);
+				Assert.Contains("Date : 24/12/2026 00:00:00", page);
+				Assert.Contains("Heure : " + DateTime.Today.ToString("dd/MM/yyyy") + " 18:30:00", page);
+				Assert.Contains("Horodatage : 31/12/2026 23:59:00", page);
+				Assert.Contains("Périmés inclus : True | Référence : REF-42", page);
+				Assert.Contains("serveur SRV-LOGISTIQUE, base Stocks", page);
+				f.Close();
+
+				f = Aide.Demarrer(dossier);
+				Aide.Selectionner(f, "Stocks", "Inventaire");
+				Assert.Equal("Référence -> REF-42", Aide.Parametres(f).lstParametres.Items[6].Text);
+				f.Close();
+			});
+		}
+	}
+}
