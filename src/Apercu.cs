@@ -15,6 +15,20 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// Mono ne déclenche pas MdiChildActivate à la fermeture de la dernière fenêtre fille :
+		/// le déclencher ici, comme .NET le fait.
+		/// </summary>
+		protected override void OnClosed(EventArgs e)
+		{
+			base.OnClosed(e);
+			Form parent = MdiParent;
+			if (parent == null || Type.GetType("Mono.Runtime") == null) return;
+			foreach (Form f in parent.MdiChildren)
+				if (f != this && !f.IsDisposed) return;
+			typeof(Form).GetMethod("OnMdiChildActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(parent, new object[] { EventArgs.Empty });
+		}
+
 		#region Code généré par le Concepteur Windows Form
 		private void InitializeComponent()
 		{

@@ -707,7 +707,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					break;
 				case dnbRechercher:
 					// Permet de garder le focus en cas d'événement modal comme celui ouvert par "Imprimer" ou "A propos de"
-					if (frmRechercher==null) {
+					if (frmRechercher==null || frmRechercher.IsDisposed) {
 						frmRechercher=new Rechercher();
 						frmRechercher.RechercheDemandee+=new Rechercher.RechercheDemandeeEventHandler(frmRechercher_RechercheDemandee);
 						this.AddOwnedForm(frmRechercher);

@@ -28,7 +28,11 @@ namespace CompagnonVECR.Tests
 			t.SetApartmentState(ApartmentState.STA);
 			t.CurrentCulture = t.CurrentUICulture = new System.Globalization.CultureInfo("fr-FR");
 			t.Start();
-			if (!t.Join(120000)) throw new TimeoutException();
+			if (!t.Join(60000)) {
+				string ouvertes = "";
+				foreach (Form d in Application.OpenForms) ouvertes += d.GetType().Name + " ";
+				throw new TimeoutException("Fenêtres ouvertes : " + ouvertes);
+			}
 			if (erreur != null) ExceptionDispatchInfo.Capture(erreur).Throw();
 		}
 
@@ -86,6 +90,14 @@ namespace CompagnonVECR.Tests
 					if (d.Visible && d.GetType().Name == type) { t.Stop(); t.Dispose(); reponse(d); return; }
 			};
 			t.Start();
+		}
+
+		/// <summary>Answers the next save dialog with that file, as the user types it and clicks Save.</summary>
+		public static void Enregistrer(string fichier) {
+			Repondre("DialogForm", d => {
+				foreach (Control c in d.Controls) if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = fichier;
+				foreach (Control c in d.Controls) if (c.Text == "Save") { ((Button)c).PerformClick(); return; }
+			});
 		}
 
 		/// <summary>The text a message box shows, after closing it with the button of that text.</summary>
