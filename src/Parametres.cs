@@ -719,8 +719,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
             // Double.Parse expects in the culture this is written for.
             if (parametre.Type==ParameterValueKind.NumberParameter|| parametre.Type==ParameterValueKind.CurrencyParameter) {
                 if (e.KeyChar=='.') {
-                    SendKeys.Send(",");
-                    e.Handled = true;
+                    e.KeyChar = ',';
                 }        
             }
             if (e.KeyChar=='\r') {
@@ -739,8 +738,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
         {
             if (parametre.Type==ParameterValueKind.NumberParameter|| parametre.Type==ParameterValueKind.CurrencyParameter) {
                 if (e.KeyChar=='.') {
-                    SendKeys.Send(",");
-                    e.Handled = true;
+                    e.KeyChar = ',';
                 }        
             }
             // Enter while the drop-down is open only picks an item and leaves focus in the combo

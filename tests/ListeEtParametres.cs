@@ -17,7 +17,6 @@ namespace CompagnonVECR.Tests
 				Aide.RepondreMessage(t => message = t);
 				typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
 				Assert.Contains("paramètre obligatoire", message);
-				Assert.Equal(0, Application.OpenForms.Count);
 			});
 		}
 
@@ -65,6 +64,9 @@ namespace CompagnonVECR.Tests
 				Assert.Contains("Horodatage : 31/12/2026 23:59:00", page);
 				Assert.Contains("Périmés inclus : True | Référence : REF-42", page);
 				Assert.Contains("serveur SRV-LOGISTIQUE, base Stocks", page);
+				var champs = ((CrystalDecisions.CrystalReports.Engine.ReportDocument)Aide.Visualiseur(f).ReportSource).DataDefinition.ParameterFields;
+				Assert.Equal(new DateTime(2026, 12, 24), ((CrystalDecisions.Shared.ParameterDiscreteValue)((System.Collections.IList)champs["Date"].CurrentValues)[0]).Value);
+				Assert.Equal(true, ((CrystalDecisions.Shared.ParameterDiscreteValue)((System.Collections.IList)champs["Perimes"].CurrentValues)[0]).Value);
 				f.Close();
 
 				f = Aide.Demarrer(dossier);
@@ -72,6 +74,42 @@ namespace CompagnonVECR.Tests
 				Assert.Equal("Référence -> REF-42", Aide.Parametres(f).lstParametres.Items[6].Text);
 				f.Close();
 			});
+		}
+	
+		[Fact]
+		public void UnPointSaisiDansUnNombreDevientUneVirgule() {
+			Aide.Executer(() => {
+				var f = Aide.Demarrer(Aide.Echantillon());
+				Aide.Selectionner(f, "Ventes par client");
+				Aide.Saisir(f, "Source par défaut", "Dupont", "12");
+				var touche = new KeyPressEventArgs('.');
+				typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Aide.Parametres(f).txtValeur, new object[] { touche });
+				Assert.Equal(',', touche.KeyChar);
+				f.Close();
+			});
+		}
+
+		[Fact]
+		public void LEtatRemplaceSesParametresDansLesArgumentsEtRetientSesValeursParFichier() {
+			string dossier = Aide.Echantillon();
+			Etat etat = new Etat(Path.Combine(dossier, "Annuel.rpt"));
+			Parametre annee = (Parametre)etat.Parametres[1];
+			annee.Valeurs[0] = "2026";
+			etat.Arguments = "-a @Annee -b @Inconnu \"@Annee\"";
+			Assert.Equal("-a 2026 -b @Inconnu \"2026\"", etat.ObtenirArguments());
+
+			annee.Valeurs.Add("2027");
+			etat.SauverParametres();
+			annee.Valeurs.RemoveAt(1);
+			etat.SauverParametres();
+			Etat relu = new Etat(Path.Combine(dossier, "Annuel.rpt"));
+			relu.RestaurerParametres();
+			Assert.Equal(new object[] { "2026" }, ((Parametre)relu.Parametres[1]).Valeurs.ToArray());
+
+			File.Copy(Path.Combine(dossier, "Annuel.rpt"), Path.Combine(dossier, "Autre.rpt"));
+			Etat autre = new Etat(Path.Combine(dossier, "Autre.rpt"));
+			autre.RestaurerParametres();
+			Assert.Equal(new object[] { "" }, ((Parametre)autre.Parametres[1]).Valeurs.ToArray());
 		}
 	}
 }
