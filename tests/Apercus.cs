@@ -27,6 +27,8 @@ namespace CompagnonVECR.Tests
 				Assert.Equal(FormWindowState.Maximized, f.ActiveMdiChild.WindowState);
 				Assert.Equal("Ventes par client", f.ActiveMdiChild.Text);
 				Assert.Contains("Clients : Dupont, Martin", Aide.Page(f));
+				var montant = ((ReportDocument)Aide.Visualiseur(f).ReportSource).DataDefinition.ParameterFields["MontantMinimum"].CurrentValues;
+				Assert.Equal(1000.5, ((CrystalDecisions.Shared.ParameterDiscreteValue)((System.Collections.IList)montant)[0]).Value);
 				Assert.Equal("Page 1 de 3 - zoom 100 %", Aide.Statut(f));
 				Aide.Cliquer(f, "dnbDernierePage");
 				Assert.StartsWith("VENTES DE MARS", Aide.Page(f));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -25,8 +26,7 @@ namespace CompagnonVECR.Tests
 			Aide.Executer(() => {
 				var f = Aide.Demarrer(Aide.Echantillon());
 				TreeNodeCollection racine = Aide.Etats(f).tvwEtats.Nodes;
-				Assert.Equal(new[] { "Stocks", "Bilan annuel (dynamique)", "Ventes par client" }, new[] { racine[0].Text, racine[1].Text, racine[2].Text });
-				Assert.Equal(3, racine.Count);
+				Assert.Equal(new[] { "Stocks", "Bilan annuel (dynamique)", "Ventes par client" }, racine.Cast<TreeNode>().Select(n => n.Text));
 				Assert.Equal("Inventaire", racine[0].Nodes[0].Text);
 				Assert.False(Aide.Item(f, "dnbPrevisualiser").Enabled);
 
