@@ -50,8 +50,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 		}
 
 		public void ApplyCurrentValues(ParameterValues valeurs) {
-			if (!EnableAllowMultipleValue && valeurs.Count > 1)
-				throw new ArgumentException("Le paramètre " + Name + " n'accepte qu'une valeur.");
 			valeursCourantes = valeurs;
 		}
 
