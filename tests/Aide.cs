@@ -21,6 +21,16 @@ namespace CompagnonVECR.Tests
 			return (T)(o as Type ?? o.GetType()).GetField(nom, Tout).GetValue(o is Type ? null : o);
 		}
 
+		/// <summary>Calls a method the user or the system reaches only through an event (OnKeyDown, OnActivated...), or Main.</summary>
+		public static void Appeler(object cible, Type declarant, string methode, object argument) {
+			declarant.GetMethod(methode, Tout).Invoke(cible, new object[] { argument });
+		}
+
+		/// <summary>Sets a static field of the main form, as Main does from its arguments.</summary>
+		public static void Argument(string champ, object valeur) {
+			typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetField(champ, Tout).SetValue(null, valeur);
+		}
+
 		/// <summary>Runs a test body on its own STA thread, as Windows Forms wants.</summary>
 		public static void Executer(Action corps) {
 			Exception erreur = null;
@@ -53,7 +63,7 @@ namespace CompagnonVECR.Tests
 		}
 
 		public static CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR Demarrer(string dossier) {
-			typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetField("dossierEtats", Tout).SetValue(null, dossier);
+			Argument("dossierEtats", dossier);
 			CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR.SourcesDonnees.Clear();
 			var f = new CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR();
 			f.Show();
@@ -114,7 +124,7 @@ namespace CompagnonVECR.Tests
 
 		/// <summary>A key pressed in the main window.</summary>
 		public static void Touche(Form f, Keys touches) {
-			typeof(Control).GetMethod("OnKeyDown", Tout).Invoke(f, new object[] { new KeyEventArgs(touches) });
+			Appeler(f, typeof(Control), "OnKeyDown", new KeyEventArgs(touches));
 			Application.DoEvents();
 		}
 

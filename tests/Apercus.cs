@@ -151,8 +151,7 @@ namespace CompagnonVECR.Tests
 				Assert.True(crv.DisplayGroupTree);
 				TreeView groupes = (TreeView)crv.Controls[1];
 				Assert.True(groupes.Visible);
-				typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-					.Invoke(groupes, new object[] { new TreeNodeMouseClickEventArgs(groupes.Nodes[1], MouseButtons.Left, 2, 0, 0) });
+				Aide.Appeler(groupes, typeof(TreeView), "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(groupes.Nodes[1], MouseButtons.Left, 2, 0, 0));
 				Assert.Equal(1, crv.ActiveViewIndex);
 				Assert.StartsWith("Février - Page 1 de 1", Aide.Statut(f));
 				Aide.Cliquer(f, "dnbFermer");
@@ -202,12 +201,12 @@ namespace CompagnonVECR.Tests
 		[InlineData(true, "PULSAT")]
 		public void LExportEcritLesPagesDansLeFichierChoisi(bool pulsat, string nom) {
 			Aide.Executer(() => {
-				typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetField("pulsat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, pulsat);
+				Aide.Argument("pulsat", pulsat);
 				var f = Ventes();
 				string fichier = Path.Combine(Path.GetTempPath(), nom + Guid.NewGuid().ToString("N") + ".xls");
 				Aide.Enregistrer(fichier);
 				Aide.Cliquer(f, "dnbExporter");
-				typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetField("pulsat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+				Aide.Argument("pulsat", false);
 				Assert.Contains("Martin\t2300", File.ReadAllText(fichier));
 				f.Close();
 			});

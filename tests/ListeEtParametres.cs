@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using CALRITRA.Compagnons.VisualiseurEtatsCR;
@@ -16,7 +15,7 @@ namespace CompagnonVECR.Tests
 			Aide.Executer(() => {
 				string message = null;
 				Aide.RepondreMessage(t => message = t);
-				typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+				Aide.Appeler(null, typeof(CALRITRA.Compagnons.VisualiseurEtatsCR.CompagnonVECR), "Main", new string[0]);
 				Assert.Contains("paramètre obligatoire", message);
 			});
 		}
@@ -83,7 +82,7 @@ namespace CompagnonVECR.Tests
 				Aide.Selectionner(f, "Ventes par client");
 				Aide.Saisir(f, "Source par défaut", "Dupont", "12");
 				var touche = new KeyPressEventArgs('.');
-				typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Aide.Parametres(f).txtValeur, new object[] { touche });
+				Aide.Appeler(Aide.Parametres(f).txtValeur, typeof(Control), "OnKeyPress", touche);
 				Assert.Equal(',', touche.KeyChar);
 				f.Close();
 			});

@@ -139,8 +139,8 @@ namespace CompagnonVECR.Tests
 				var f = Aide.Demarrer(Aide.Echantillon());
 				int avis = 0;
 				Aide.Repondre("VersionEvaluation", d => { avis++; d.Close(); });
-				typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
-				typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+				Aide.Appeler(f, typeof(Form), "OnActivated", EventArgs.Empty);
+				Aide.Appeler(f, typeof(Form), "OnActivated", EventArgs.Empty);
 				Assert.Equal(1, avis);
 
 				string texte = null;

@@ -62,22 +62,26 @@ namespace DevComponents.DotNetBar
 		}
 
 		public BaseItem GetItem(string nom) {
-			foreach (Bar b in Bars) {
-				BaseItem bi = Chercher(b.Items, nom);
-				if (bi != null) return bi;
-			}
-			foreach (SubItemsCollection menu in menus.Values) {
-				BaseItem bi = Chercher(menu, nom);
+			return Trouver(delegate(BaseItem bi) { return bi.Name == nom; });
+		}
+
+		// The first item, sub-items included, of the bars and then of the menus that matches.
+		private BaseItem Trouver(Predicate<BaseItem> critere) {
+			ArrayList listes = new ArrayList();
+			foreach (Bar b in Bars) listes.Add(b.Items);
+			listes.AddRange(menus.Values);
+			foreach (SubItemsCollection items in listes) {
+				BaseItem bi = Chercher(items, critere);
 				if (bi != null) return bi;
 			}
 			return null;
 		}
 
-		private static BaseItem Chercher(SubItemsCollection items, string nom) {
+		private static BaseItem Chercher(SubItemsCollection items, Predicate<BaseItem> critere) {
 			foreach (BaseItem bi in items) {
-				if (bi.Name == nom) return bi;
+				if (critere(bi)) return bi;
 				if (bi is PopupItem) {
-					BaseItem sous = Chercher(((PopupItem)bi).SubItems, nom);
+					BaseItem sous = Chercher(((PopupItem)bi).SubItems, critere);
 					if (sous != null) return sous;
 				}
 			}
@@ -126,26 +130,11 @@ namespace DevComponents.DotNetBar
 		}
 
 		private void Touche(object sender, KeyEventArgs e) {
-			foreach (Bar b in Bars) {
-				BaseItem bi = ChercherRaccourci(b.Items, e.KeyData);
-				if (bi != null) {
-					e.Handled = true;
-					e.SuppressKeyPress = true;
-					Cliquer(bi);
-					return;
-				}
-			}
-		}
-
-		private static BaseItem ChercherRaccourci(SubItemsCollection items, Keys touches) {
-			foreach (BaseItem bi in items) {
-				if (bi.Enabled && bi.Shortcuts.Contient(touches)) return bi;
-				if (bi is PopupItem) {
-					BaseItem sous = ChercherRaccourci(((PopupItem)bi).SubItems, touches);
-					if (sous != null) return sous;
-				}
-			}
-			return null;
+			BaseItem bi = Trouver(delegate(BaseItem i) { return i.Enabled && i.Shortcuts.Contient(e.KeyData); });
+			if (bi == null) return;
+			e.Handled = true;
+			e.SuppressKeyPress = true;
+			Cliquer(bi);
 		}
 
 		private void Construire() {
