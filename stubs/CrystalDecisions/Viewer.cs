@@ -44,6 +44,8 @@ namespace CrystalDecisions.Windows.Forms
 			Controls.Add(arbre);
 			Controls.Add(statut);
 			Resize += delegate { Afficher(); };
+			// The page carries the viewer's menu, which the program sets on the viewer.
+			ContextMenuChanged += delegate { page.ContextMenu = ContextMenu; };
 		}
 
 		public object ReportSource {
@@ -149,6 +151,8 @@ namespace CrystalDecisions.Windows.Forms
 			page.Font = new Font(page.Font.FontFamily, taille);
 			statut.Text = (v.Nom == "" ? "" : v.Nom + " - ") + "Page " + (v.Courante + 1) + " de " + v.Pages.Count
 				+ " - zoom " + (facteur == 1 ? "largeur de page" : facteur == 2 ? "page entière" : facteur + " %");
+			// Under Mono the docked page keeps its one-line height after a font change until laid out again.
+			PerformLayout();
 		}
 	}
 }
