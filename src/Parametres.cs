@@ -470,16 +470,20 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
                 }
             }
             else {
-                if (txtValeur.Visible) {
-                    parametre.Valeurs[0] = txtValeur.Text;
-                }
-                else {
-                    if (cboValeur.Visible) {
-                        parametre.Valeurs[0] = cboValeur.Text;
-                    }
-                    else {
+                // The value is read from the entry initialiserSaisie chose for the parameter's kind,
+                // even while the Paramètres tab is hidden and none of the entries is Visible.
+                switch (parametre.Type) {
+                    case ParameterValueKind.DateParameter:
+                    case ParameterValueKind.TimeParameter:
+                    case ParameterValueKind.DateTimeParameter:
                         parametre.Valeurs[0] = dtpValeur.Text;
-                    }
+                        break;
+                    case ParameterValueKind.BooleanParameter:
+                        parametre.Valeurs[0] = cboValeur.Text;
+                        break;
+                    default:
+                        parametre.Valeurs[0] = parametre.ValeursParDefauts.Count==0 ? txtValeur.Text : cboValeur.Text;
+                        break;
                 }
             }
 

@@ -55,6 +55,11 @@ namespace CompagnonVECR.Tests
 				var f = Aide.Demarrer(dossier);
 				Aide.Selectionner(f, "Stocks", "Inventaire");
 				Aide.Saisir(f, "Source par défaut", "Sud", "24/12/2026", "18:30", "31/12/2026 23:59:00", "Vrai", "REF-42");
+				// With the Etats tab in front, another report and back: the value being edited is kept.
+				Aide.Touche(f, Keys.Alt | Keys.E);
+				Aide.Selectionner(f, "Ventes par client");
+				Aide.Selectionner(f, "Stocks", "Inventaire");
+				Assert.Equal("Référence -> REF-42", Aide.Parametres(f).lstParametres.Items[6].Text);
 				Aide.Cliquer(f, "dnbPrevisualiser");
 				string page = Aide.Page(f);
 				Assert.Contains("ENTREPOT Sud", page);
