@@ -507,7 +507,9 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					Close();
 					break;
 				case dnbSourcesDonnees:
-					new SourcesDonnees().ShowDialog(this);
+					SourcesDonnees sd=new SourcesDonnees();
+					sd.ShowDialog(this);
+					sd.Dispose();
 					cuParametres.ActualiserSourcesDonnees();
 					break;
 				case dnbAProposDe:

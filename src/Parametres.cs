@@ -291,7 +291,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
                 this.etat = etat;
     
                 //Insertion du paramètre "fictif" source de données et valeurs par défaut
-                if (((Parametre)this.etat.Parametres[0]).Nom!=nomParametreSourceDonnees) {
+                if (this.etat.Parametres.Count==0 || ((Parametre)this.etat.Parametres[0]).Nom!=nomParametreSourceDonnees) {
                     this.etat.Parametres.Insert(0,new Parametre(null));
                 }
                 ActualiserSourcesDonnees();
@@ -532,6 +532,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
                     }
                 }
 
+                ReportDocument rptX = null;
                 try {
                     
                     //Déclenche un logiciel de préparation dans le cas des états dynamiques
@@ -541,11 +542,13 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
                         psi.WorkingDirectory = new System.IO.FileInfo(etat.NomFichier).DirectoryName;
                         // The preparation program runs from the report file's folder, and the call
                         // blocks until it exits so the report loads the data it prepared.
-                        System.Diagnostics.Process.Start(psi).WaitForExit();
+                        using (System.Diagnostics.Process prc = System.Diagnostics.Process.Start(psi)) {
+                            prc.WaitForExit();
+                        }
                     }     
              
                     //Création du document et connexion à la source de données
-                    ReportDocument rptX = new ReportDocument();
+                    rptX = new ReportDocument();
                     rptX.Load(etat.NomFichier);
                     // Index 0 is the data source entry; keeping the default label means the report
                     // keeps the connection stored in its file. Any other value must be a key of
@@ -590,6 +593,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
                     return rptX;
                 }
                 catch (Exception ex) {
+                    if (rptX!=null) rptX.Close();
                     MessageBox.Show(ex.Message,Application.ProductName,MessageBoxButtons.OK,MessageBoxIcon.Warning);
                 }
                 return null;               

@@ -95,7 +95,12 @@ namespace CompagnonVECR.Tests
 		public void LEtatDynamiqueLanceSonProgrammeAvantLApercu() {
 			Aide.Executer(() => {
 				string dossier = Aide.Echantillon();
+				File.Copy(Path.Combine(dossier, "Annuel.rpt"), Path.Combine(dossier, "Sans.rpt"));
+				File.WriteAllText(Path.Combine(dossier, "Sans.xml"), "<Etat><NomFichier>Sans.rpt</NomFichier><Titre>Sans paramètre</Titre></Etat>");
 				var f = Aide.Demarrer(dossier);
+				// A description that names no parameter gets the data source row alone.
+				Aide.Selectionner(f, "Sans paramètre");
+				Assert.StartsWith("Source de données -> ", ((ListViewItem)Assert.Single(Aide.Parametres(f).lstParametres.Items)).Text);
 				Aide.Selectionner(f, "Bilan annuel (dynamique)");
 				Aide.Saisir(f, "Source par défaut", "2026");
 				Aide.Cliquer(f, "dnbPrevisualiser");
