@@ -513,7 +513,9 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					cuParametres.ActualiserSourcesDonnees();
 					break;
 				case dnbAProposDe:
-					new Partagees.AProposDe().ShowDialog(this);
+					Partagees.AProposDe apd=new Partagees.AProposDe();
+					apd.ShowDialog(this);
+					apd.Dispose();
 					break;
 				case dnbPrevisualiser:
 					if (NSNS.TypeLicence==Partagees.NSTypeLicence.EVALUATION) {
@@ -646,6 +648,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 							((CrystalDecisions.Shared.ExcelFormatOptions)doc.ExportOptions.FormatOptions).ExcelUseConstantColumnWidth=false;
 							doc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.Excel,sfd.FileName);
 						}
+						sfd.Dispose();
 					// Utilisation de l'outil d'export intégré dans le visualiseur
 					} else crv.ExportReport();
 					break;
