@@ -6,13 +6,6 @@ using System.Resources;
 using System.Security.Cryptography;
 using System.Text;
 
-using VEET = CrystalDecisions.Shared.ParameterValueKind;
-using VEPV = CrystalDecisions.Shared.PrinterDuplex;
-
-using EXP = CrystalDecisions.Shared.ExportFormatType;
-
-using CSTI = CALRITRA.IU.ContexteUtilisateur;
-
 using DNB = DevComponents.DotNetBar;
 using NSNS = CALRITRA.Compagnons.Partagees.NumeroSerie;
 using SIGN = CALRITRA.Compagnons.Partagees.Signature;
@@ -305,7 +298,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 			SIGN.EnregistrerCompagnon();
 
 			// Restauration du contexte utilisateur
-			CSTI cti=new CSTI(Name);
+			IU.ContexteUtilisateur cti=new IU.ContexteUtilisateur(Name);
 			cti.Restaurer(this);
 			cti.Restaurer(cuEtats.splH1);
 			cti.Restaurer(cuParametres.splH2);
@@ -406,7 +399,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 		
 		private void CompagnonVECR_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
 			// Sauvegarde du contexte utilisateur
-			CSTI cti=new CSTI(Name);
+			IU.ContexteUtilisateur cti=new IU.ContexteUtilisateur(Name);
 			cti.Sauver(this);
 			cti.Sauver(dnbControleur,true);
 			cti.Sauver(cuEtats.splH1);
@@ -577,9 +570,9 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					frm=new Imprimer();
 					if (frm.ShowDialog(this)==DialogResult.OK) {
 						doc.PrintOptions.PrinterName=frm.NomImprimante;
-						if (frm.RectoVersoVertical) doc.PrintOptions.PrinterDuplex=VEPV.Vertical;
-						else if (frm.RectoVersoHorizontal) doc.PrintOptions.PrinterDuplex=VEPV.Horizontal;
-						else doc.PrintOptions.PrinterDuplex=VEPV.Default;
+						if (frm.RectoVersoVertical) doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Vertical;
+						else if (frm.RectoVersoHorizontal) doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Horizontal;
+						else doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Default;
 						// The arguments are the number of copies, no collation, and the first and
 						// last page chosen in the dialog.
 						doc.PrintToPrinter(frm.Copies,false,frm.PageDe,frm.PageA);
@@ -618,9 +611,9 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					frm=new Imprimer();
 					if (frm.ShowDialog(this)==DialogResult.OK) {
 						doc.PrintOptions.PrinterName=frm.NomImprimante;
-						if (frm.RectoVersoVertical) doc.PrintOptions.PrinterDuplex=VEPV.Vertical;
-						else if (frm.RectoVersoHorizontal) doc.PrintOptions.PrinterDuplex=VEPV.Horizontal;
-						else doc.PrintOptions.PrinterDuplex=VEPV.Default;
+						if (frm.RectoVersoVertical) doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Vertical;
+						else if (frm.RectoVersoHorizontal) doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Horizontal;
+						else doc.PrintOptions.PrinterDuplex=CrystalDecisions.Shared.PrinterDuplex.Default;
 						doc.PrintToPrinter(frm.Copies,false,frm.PageDe,frm.PageA);
 					}
 					frm.Dispose();
