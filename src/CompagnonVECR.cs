@@ -659,7 +659,7 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					}
 					break;
 				case dnbZoom:
-					((DNB.PopupItem)((DNB.ButtonItem)dnbControleur.Bars[dnbBarreOutils].Items[dnbZoom])).Popup(this.Left+crv.Left,this.Top+crv.Top);
+					((DNB.PopupItem)dnbControleur.Bars[dnbBarreOutils].Items[dnbZoom]).Popup(this.Left+crv.Left,this.Top+crv.Top);
 					break;
 				case dnbZoom1:
 					// The chosen factor is kept in facteurZoom so it is saved on close and reused
