@@ -529,26 +529,26 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 
 					// Préparer la nouvelle fenêtre pour affichage d'aperçu avant impression
 					Cursor=Cursors.WaitCursor;
-					Apercu frm2=new Apercu();
-					frm2.Text=cuEtats.lblTitre.Text;
-					frm2.MdiParent=this;
-					crv=frm2.crv;
+					Apercu frmApercu=new Apercu();
+					frmApercu.Text=cuEtats.lblTitre.Text;
+					frmApercu.MdiParent=this;
+					crv=frmApercu.crv;
 
 					// Arborescence : Déclanchée?
 					if (((DNB.ButtonItem)dnbControleur.Bars[dnbBarreOutils].Items[dnbArborescence]).Checked) crv.DisplayGroupTree=true;
 					dnbControleur.SetContextMenuEx(crv,dnbMenuVisualiseur);
 
 					// Maximiser la fenêtre et la montrer
-					frm2.WindowState=System.Windows.Forms.FormWindowState.Maximized;
+					frmApercu.WindowState=System.Windows.Forms.FormWindowState.Maximized;
 					// The window is shown before ReportSource is assigned so the viewer exists on
 					// screen when the report is bound.
-					frm2.Show();
+					frmApercu.Show();
 
 					// Montrer l'aperçu
 					crv.ReportSource=doc;
 					
 					// Actualisation de la vue
-					frm2.Update();
+					frmApercu.Update();
 					while (crv.ViewCount==0) {};
 					// The stored zoom factor is applied once the viewer has a view.
 					crv.Zoom(facteurZoom);
@@ -598,11 +598,11 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
 					crv.ShowLastPage();
 					break;
 				case dnbPageX:
-					PageX frm3=new PageX();
-					frm3.ShowDialog();
+					PageX frmPageX=new PageX();
+					frmPageX.ShowDialog();
 					// A page of 0 means no page was chosen, so the current page is kept.
-					if (frm3.Page!=0) crv.ShowNthPage(frm3.Page);
-					frm3.Dispose();
+					if (frmPageX.Page!=0) crv.ShowNthPage(frmPageX.Page);
+					frmPageX.Dispose();
 					break;
 				case dnbImprimer2:
 					// Prints the report already shown in the active preview without reloading it,

@@ -625,9 +625,9 @@ namespace CALRITRA.Compagnons.VisualiseurEtatsCR
             }
             // Subreports have their own tables, so the method recurses into each one with the same
             // source.
-            foreach (ReportObject observ in rptX.ReportDefinition.ReportObjects) {
-                if (observ.GetType() == typeof(SubreportObject)) {
-                    connecter(((SubreportObject) observ).OpenSubreport(((SubreportObject) observ).SubreportName),sourceDonnees);
+            foreach (ReportObject objet in rptX.ReportDefinition.ReportObjects) {
+                if (objet.GetType() == typeof(SubreportObject)) {
+                    connecter(((SubreportObject) objet).OpenSubreport(((SubreportObject) objet).SubreportName),sourceDonnees);
                 }
             }
         }
